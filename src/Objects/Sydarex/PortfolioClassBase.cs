@@ -1,11 +1,5 @@
 using WorkflowEngine.SystemObjects;
-using WorkflowEngine.DevObjects;
 using WorkflowEngine.Utilities;
-using System.Windows.Forms;
-using DevExpress.XtraLayout;
-using WorkflowEngine.Users;
-using WorkflowEngine.States;
-using DevExpress.XtraEditors.DXErrorProvider;
 
 namespace UniFlow.Business.Objects.Sydarex
 {

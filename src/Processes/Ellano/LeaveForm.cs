@@ -1,7 +1,5 @@
 using WorkflowEngine.SystemObjects;
-using WorkflowEngine.Execution;
 using WorkflowEngine.WorkflowObjects;
-using WorkflowEngine.StateObjects;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using WorkflowEngine.Utilities;

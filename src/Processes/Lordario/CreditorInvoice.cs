@@ -1,19 +1,14 @@
 using System.Linq;
 using WorkflowEngine.WorkflowObjects;
-using WorkflowEngine.BusinessObjects;
 using WorkflowEngine.SystemObjects;
 using WorkflowEngine.Utilities;
 using DevExpress.Xpo;
 using WorkflowEngine.Engines;
-using WorkflowEngine.Communication;
 using WorkflowEngine.InfoObjects;
-using System.Net.Mail;
 using UniFlow.Business.Objects.Ellano;
 using UniFlow.Business.XPO.Sydarex;
-using static WorkflowEngine.InfoObjects.ElementParameters;
 using UniFlow.Business.XPO.Lordario;
 using DevExpress.Data.Filtering;
-using WorkflowEngine.SystemObjects.BusinessObjects;
 using UniFlow.Business.XPO.Ellano;
 
 namespace UniFlow.Business.Processes.Lordario

@@ -1,8 +1,6 @@
 using System;
 using DevExpress.Xpo;
 using WorkflowEngine.SystemObjects;
-using WorkflowEngine.Collections;
-using WorkflowEngine.States;
 using WorkflowEngine.WorkflowObjects;
 using WorkflowEngine.Utilities;
 using WorkflowEngine.Converters;

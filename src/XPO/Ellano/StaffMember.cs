@@ -41,7 +41,7 @@ namespace UniFlow.Business.XPO.Ellano
         /// </summary>
         public static StaffMember getProfile(Session session, string loginCode)
         {
-            BinaryOperator codeFilter = new BinaryOperator("Id", loginCode, BinaryOperatorType.Equal);
+            BinaryOperator codeFilter = new BinaryOperator("LoginCode", loginCode, BinaryOperatorType.Equal);
 
             XPCollection<StaffMember> staffMembers = new XPCollection<StaffMember>(session, codeFilter);
             if (staffMembers.Count == 1)

@@ -1,9 +1,11 @@
+using System;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using WorkflowEngine.SystemObjects;
 using WorkflowEngine.Utilities;
-using WorkflowEngine.XMLObjects;
 using System.Data.Odbc;
+using IBMU2.UODOTNET;
+using UniFlow.Business.Objects.Ellano;
 
 namespace UniFlow.Business.XPO.Lordario
 {
@@ -19,9 +21,49 @@ namespace UniFlow.Business.XPO.Lordario
         public Creditor() : base() { }
         public Creditor(Session session) : base(session) { }
 
+        /// <summary>
+        /// Copies every record id in CR.MF into a Creditor, matched on UVCode, with Name from
+        /// attribute 1, and makes sure the UNK creditor exists. Progress runs 10, 15, 20, then 20
+        /// to 90 across the records, then 92.
+        /// </summary>
         public static void RefreshCreditors(Session session, ProgressObject progressObject)
         {
-            
+            UVConnectionObject uv = null;
+            UniSelectList uvList = null;
+            try
+            {
+                progressObject?.updateProgress(10, "Connecting to Universe...");
+                uv = new UVConnectionObject("uvserver.example", null, "uv_user", "<uv-password>", "OUG");
+                uv.openFile1("CR.MF", false);
+
+                progressObject?.updateProgress(15, "Selecting Records in CR.MF...");
+                uvList = uv.uvSession.CreateUniSelectList(0);
+                uvList.Select(uv.uvFile);
+                string[] codes = uvList.ReadListAsStringArray();
+
+                progressObject?.updateProgress(20, codes.Length + " Records Found, Processing...");
+                for (int i = 0; i < codes.Length; i++)
+                {
+                    progressObject?.updateProgress(Convert.ToInt32(70 * ((double)i / codes.Length) + 20), "Processing Creditor " + codes[i] + "...");
+                    uv.readRecord1(codes[i]);
+                    Creditor creditor = GetCreditor(session, codes[i]) ?? new Creditor(session) { UVCode = codes[i] };
+                    creditor.Name = uv.uvRecord.Extract(1).ToString();
+                    creditor.Save();
+                }
+
+                if (GetCreditor(session, "UNK") == null)
+                {
+                    new Creditor(session) { Name = "Once Off Creditor", UVCode = "UNK" }.Save();
+                }
+                progressObject?.updateProgress(92, "Complete, Refreshing...");
+            }
+            finally
+            {
+                if (uvList != null)
+                    uvList.Dispose();
+                if (uv != null)
+                    uv.disconnect();
+            }
         }
 
         /// <summary>

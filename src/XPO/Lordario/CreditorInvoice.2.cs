@@ -12,29 +12,13 @@ namespace UniFlow.Business.XPO.Lordario
     /// <summary>
     /// One creditor invoice line of a workflow document, with its amount details and attachments.
     /// </summary>
-    [Persistent("TrnCRInvoice")]
-    public class CreditorInvoice : XPObject
+    public partial class CreditorInvoice : XPObject
     {
-        public CreditorInvoice()
-        {
-        }
-
-        public CreditorInvoice(Session session) : base(session)
-        {
-        }
-
         [Persistent("DocumentId")]
         public DocumentProcess Document
         {
             get { return GetPropertyValue<DocumentProcess>("Document"); }
             set { SetPropertyValue<DocumentProcess>("Document", value); }
-        }
-
-        [Persistent("CreditorId")]
-        public Creditor Creditor
-        {
-            get { return GetPropertyValue<Creditor>("Creditor"); }
-            set { SetPropertyValue<Creditor>("Creditor", value); }
         }
 
         [NonPersistent]
@@ -48,11 +32,6 @@ namespace UniFlow.Business.XPO.Lordario
             }
         }
 
-        public string Description
-        {
-            get { return GetPropertyValue<string>("Description"); }
-            set { SetPropertyValue<string>("Description", value); }
-        }
         public string InvoiceNumber
         {
             get { return GetPropertyValue<string>("InvoiceNumber"); }

@@ -10,7 +10,7 @@ namespace UniFlow.Business.XPO.Lordario
     /// through Invoice-Detail.
     /// </summary>
     [PersistentAttribute("TrnCRInvoice")]
-    public class CreditorInvoice : XPObject
+    public partial class CreditorInvoice : XPObject
     {
         public CreditorInvoice()
         {

@@ -2,7 +2,6 @@ using System;
 using DevExpress.Xpo;
 using WorkflowEngine.SystemObjects;
 using System.Reflection;
-using WorkflowEngine.Configuration;
 
 namespace UniFlow.Business.XPO.Sydarex
 {
@@ -91,6 +90,16 @@ namespace UniFlow.Business.XPO.Sydarex
         {
             get { return param; }
             set { SetPropertyValue("Param", ref param, value); createDataObject(); }
+        }
+
+        /// <summary>
+        /// The settings object's XML, written on saving and read on load.
+        /// </summary>
+        [Size(-1)]
+        public string Data
+        {
+            get { return GetPropertyValue<string>("Data"); }
+            set { SetPropertyValue<string>("Data", value); }
         }
 
         [NonPersistent]

@@ -108,7 +108,6 @@ namespace UniFlow.Business.XPO.Sydarex
                     // The contact id is used as the user key, so matched contacts must be property
                     // users.
                     propUser = this.Session.GetObjectByKey<UVPropertyUser>(existingContact.Id);
-                    propUser.Designation = designation;
                 }
                 else
                 {
@@ -116,6 +115,7 @@ namespace UniFlow.Business.XPO.Sydarex
                     propUser.PropertyId = this;
                 }
                 propUser.Name = contactName;
+                propUser.Designation = designation;
                 // An empty login code keeps the previous one, while email is always overwritten.
                 if (!array.Extract(3, (n + 1), 7).StringValue.Equals(String.Empty))
                 {
@@ -130,6 +130,7 @@ namespace UniFlow.Business.XPO.Sydarex
                     phone = propUser.GetPhone(Phone.phoneType.EC_PHONE_CELLPHONE);
                     if (phone == null)
                         phone = new Phone(this.Session);
+                    phone.Contact = propUser;
                     phone.PhoneType = Phone.phoneType.EC_PHONE_CELLPHONE;
                     phone.Number = array.Extract(3, (n + 1), 3).StringValue;
                 }
@@ -138,6 +139,7 @@ namespace UniFlow.Business.XPO.Sydarex
                     phone = propUser.GetPhone(Phone.phoneType.EC_PHONE_FAX);
                     if (phone == null)
                         phone = new Phone(this.Session);
+                    phone.Contact = propUser;
                     phone.PhoneType = Phone.phoneType.EC_PHONE_FAX;
                     phone.Number = array.Extract(3, (n + 1), 4).StringValue;
                 }
@@ -146,6 +148,7 @@ namespace UniFlow.Business.XPO.Sydarex
                     phone = propUser.GetPhone(Phone.phoneType.EC_PHONE_OFFICE_2);
                     if (phone == null)
                         phone = new Phone(this.Session);
+                    phone.Contact = propUser;
                     phone.PhoneType = Phone.phoneType.EC_PHONE_OFFICE_2;
                     phone.Number = array.Extract(3, (n + 1), 5).StringValue;
                 }
@@ -157,11 +160,11 @@ namespace UniFlow.Business.XPO.Sydarex
         public string UVKey { get => uvKey; set => SetPropertyValue("UVKey", ref uvKey, value); }
         public override string ToString()
         {
-            // A key without a star makes index 1 throw.
+            // The property key is the part of the unit key before its star.
             if (uvKey == null)
                 return String.Empty;
             else
-                return uvKey.Split('*')[1];
+                return uvKey;
         }
 
         public string Porfolio { get => portfolio; set => SetPropertyValue("Portfolio", ref portfolio, value); }
