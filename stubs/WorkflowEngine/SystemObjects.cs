@@ -316,7 +316,8 @@ namespace WorkflowEngine.SystemObjects
         {
             foreach (T attach in attachments.ToList())
             {
-                attach.uploadAttachment(progressObject, "Uploads");
+                if (attach.Status == uploadStatus.Delete)
+                    attach.uploadAttachment(progressObject, "Uploads");
                 if (attach.Status == uploadStatus.UploadingDelete)
                 {
                     attach.deleteAttachment(progressObject, "Uploads");

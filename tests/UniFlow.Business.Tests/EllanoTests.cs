@@ -142,8 +142,8 @@ namespace UniFlow.Business.Tests
             CreditorsPayment payment = new CreditorsPayment(processId, 0);
             CreditorPaymentLine line = Line(payment, processId, null, CreditorPaymentLine.statusType.Loaded, 10);
             string marked = Attach(line, Attachment.uploadStatus.Delete).FileName;
+            string next = Attach(line, Attachment.uploadStatus.Delete).FileName;
             string kept = Attach(line, Attachment.uploadStatus.Uploaded).FileName;
-            Attach(line, Attachment.uploadStatus.Delete);
             payment.session.CommitChanges();
 
             CreditorsPayment opened = new CreditorsPayment(processId, TestData.Task());
@@ -151,6 +151,7 @@ namespace UniFlow.Business.Tests
             opened.session.CommitChanges();
 
             Assert.False(File.Exists(marked));
+            Assert.False(File.Exists(next));
             Assert.True(File.Exists(kept));
             CreditorPaymentLineAttach left = Assert.Single(new XPCollection<CreditorPaymentLineAttach>(new UnitOfWork(), true));
             Assert.Equal(kept, left.FileName);
