@@ -34,8 +34,18 @@ namespace DevExpress.Xpo
             Session.SaveObject(this);
         }
 
+        /// <summary>
+        /// A deleted object leaves the collections of the associations that it belongs to.
+        /// </summary>
         public void Delete()
         {
+            foreach (PropertyInfo member in GetType().GetProperties().Where(p => typeof(XPBaseObject).IsAssignableFrom(p.PropertyType)))
+            {
+                AssociationAttribute association = member.GetCustomAttribute<AssociationAttribute>(true);
+                if (association != null)
+                    foreach (XPBaseCollection collection in AssociationCollections(member.GetValue(this) as XPBaseObject, association.Name))
+                        collection.Items.Remove(this);
+            }
             Session.DeleteObject(this);
         }
 

@@ -271,16 +271,16 @@ namespace UniFlow.Business.Objects.Ellano
 
 
         /// <summary>
-        /// Reads the host from the company parameter "UVHost" and connects with a fixed login and
-        /// no explicit port; failures are rethrown wrapped in a generic message with the cause as
-        /// inner exception.
+        /// Reads the host from the company parameter "UVHost" and the login from "UVUser" and
+        /// "UVPassword", and connects with no explicit port; failures are rethrown wrapped in a
+        /// generic message with the cause as inner exception.
         /// </summary>
         public static UVConnectionObject connect(DevExpress.Xpo.Session session, string account)
         {
             string host = WorkflowEngine.Engines.ParamEngine.getCompanyParameter(session, "UVHost");
             try
             {
-                return new UVConnectionObject(host, null, "uv_user", "<uv-password>", account);
+                return new UVConnectionObject(host, null, WorkflowEngine.Engines.ParamEngine.getCompanyParameter(session, "UVUser"), WorkflowEngine.Engines.ParamEngine.getCompanyParameter(session, "UVPassword"), account);
             }
             catch (Exception ex)
             {

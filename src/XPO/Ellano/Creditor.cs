@@ -1,5 +1,6 @@
 using System;
 using WorkflowEngine.SystemObjects;
+using WorkflowEngine.Engines;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 
@@ -34,7 +35,7 @@ namespace UniFlow.Business.XPO.Ellano
                 if (progressObject != null)
                     progressObject.updateProgress(10, "Connecting to Universe...");
 
-                uv = new UVConnectionObject("uvserver.example", null, "uv_user", "<uv-password>", "OUG");
+                uv = new UVConnectionObject("uvserver.example", null, ParamEngine.getCompanyParameter(session, "UVUser"), ParamEngine.getCompanyParameter(session, "UVPassword"), "OUG");
                 uv.openFile1("CR.MF", false);
 
                 if (progressObject != null)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using DevExpress.Xpo;
 using WorkflowEngine.SystemObjects;
 using WorkflowEngine.WorkflowObjects;
@@ -143,19 +144,20 @@ namespace UniFlow.Business.XPO.Ellano
 
         /// <summary>
         /// Children go first: each attachment's content is removed through deleteAttachment, then
-        /// its row, then the details, then the line itself.
+        /// its row, then the details, then the line itself. Each list is copied first, since a
+        /// deleted child leaves its collection.
         /// </summary>
         public void DeleteObject()
         {
             // Delete the attachments
-            foreach (CreditorPaymentLineAttach attach in Attachments)
+            foreach (CreditorPaymentLineAttach attach in Attachments.ToList())
             {
                 attach.deleteAttachment(null, null);
                 attach.Delete();
             }
 
             // Delete the line details
-            foreach (CreditorPaymentLineDetail detail in LineDetails)
+            foreach (CreditorPaymentLineDetail detail in LineDetails.ToList())
             {
                 detail.Delete();
             }

@@ -2,6 +2,7 @@ using System;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using WorkflowEngine.SystemObjects;
+using WorkflowEngine.Engines;
 using WorkflowEngine.Utilities;
 using System.Data.Odbc;
 using IBMU2.UODOTNET;
@@ -33,7 +34,7 @@ namespace UniFlow.Business.XPO.Lordario
             try
             {
                 progressObject?.updateProgress(10, "Connecting to Universe...");
-                uv = new UVConnectionObject("uvserver.example", null, "uv_user", "<uv-password>", "OUG");
+                uv = new UVConnectionObject("uvserver.example", null, ParamEngine.getCompanyParameter(session, "UVUser"), ParamEngine.getCompanyParameter(session, "UVPassword"), "OUG");
                 uv.openFile1("CR.MF", false);
 
                 progressObject?.updateProgress(15, "Selecting Records in CR.MF...");
