@@ -75,13 +75,19 @@ namespace UniFlow.Business.Tests
         }
 
         [Fact]
-        public void ChargeLineTypeWithoutAClassBuildsNoSettings()
+        public void ChargeLineWithoutAClassOrTypeBuildsNoSettingsAndLoadsAgain()
         {
             UnitOfWork session = new UnitOfWork();
             LTO_FinLine line = new LTO_FinLine(session) { Type = LineType(session, "Deposit", "DepositControl|") };
+            LTO_FinLine untyped = new LTO_FinLine(session) { Type = null };
             Assert.Null(line.DataObject);
             Assert.Equal(string.Empty, line.DataInfo);
-            Assert.Equal(string.Empty, new LTO_FinLine(session).Description);
+            Assert.Equal(string.Empty, untyped.Description);
+            session.CommitChanges();
+
+            UnitOfWork opened = new UnitOfWork();
+            Assert.Equal("Deposit", opened.GetObjectByKey<LTO_FinLine>(line.Id).Description);
+            Assert.Null(opened.GetObjectByKey<LTO_FinLine>(untyped.Id).DataObject);
         }
 
         [Theory]
@@ -217,6 +223,7 @@ namespace UniFlow.Business.Tests
 
             Assert.Equal("Jane Doe", property.getPropertyUser(2).Name);
             Assert.Null(property.getPropertyUser(1));
+            Assert.Null(property.getPropertyUser(9));
         }
     }
 }

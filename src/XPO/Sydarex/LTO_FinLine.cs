@@ -31,8 +31,7 @@ namespace UniFlow.Business.XPO.Sydarex
         protected override void OnLoaded()
         {
             base.OnLoaded();
-            // Throws if the Data column is null.
-            dataXML = GetPropertyValue("Data").ToString();
+            dataXML = GetPropertyValue<string>("Data");
             createDataObject();
         }
 
@@ -89,7 +88,7 @@ namespace UniFlow.Business.XPO.Sydarex
         public ListParam Type
         {
             get { return param; }
-            set { SetPropertyValue("Param", ref param, value); createDataObject(); }
+            set { SetPropertyValue("Type", ref param, value); createDataObject(); }
         }
 
         /// <summary>
@@ -159,11 +158,13 @@ namespace UniFlow.Business.XPO.Sydarex
 
         /// <summary>
         /// AddInfo is "control|class". The class is the name after "UniFlow.Business.", e.g.
-        /// "Objects.Sydarex.LTORent". With no second field, or an empty one, the current object is
-        /// left as it is.
+        /// "Objects.Sydarex.LTORent". With no type, no second field, or an empty one, the current
+        /// object is left as it is.
         /// </summary>
         private void createDataObject()
         {
+            if (param == null)
+                return;
             string[] info = param.AddInfo.Split('|');
             if (info.Length > 1)
             {

@@ -34,6 +34,8 @@ namespace UniFlow.Business.XPO.Sydarex
         public UVPropertyUser getPropertyUser(int type)
         {
             CompanyListParam typeObj = ParamEngine.getCompanyListObject(this.Session, "PropContactType", Convert.ToString(type));
+            if (typeObj == null)
+                return null;
             BinaryOperator opCriteria = new BinaryOperator("Type", typeObj, BinaryOperatorType.Equal);
             XPCollection<UVPropertyUser> filteredUsers = new XPCollection<UVPropertyUser>(this.Session, Users, opCriteria);
             if (filteredUsers.Count > 0)
@@ -56,15 +58,15 @@ namespace UniFlow.Business.XPO.Sydarex
             address.AddressLines = array.Extract(2, 1).StringValue + "\n" + array.Extract(2, 2).StringValue;
             String city = array.Extract(2, 4).StringValue;
             // A city found in the list gives province and country through each entry's AddInfo;
-            // these chained lookups assume the entries exist.
+            // a missing entry leaves the ones after it empty.
             CompanyListParam cityList = ParamEngine.getCompanyListObjectDesc(this.Session, "City", city);
             if (cityList != null)
             {
                 address.City = cityList.Code;
                 CompanyListParam provinceList = ParamEngine.getCompanyListObject(this.Session, "Province", cityList.AddInfo);
-                address.Province = provinceList.Code;
-                CompanyListParam countryList = ParamEngine.getCompanyListObject(this.Session, "Country", provinceList.AddInfo);
-                address.Country = countryList.Code;
+                address.Province = provinceList?.Code;
+                CompanyListParam countryList = provinceList == null ? null : ParamEngine.getCompanyListObject(this.Session, "Country", provinceList.AddInfo);
+                address.Country = countryList?.Code;
             }
             else
             {
@@ -74,7 +76,7 @@ namespace UniFlow.Business.XPO.Sydarex
                 {
                     address.Province = provinceList.Code;
                     CompanyListParam countryList = ParamEngine.getCompanyListObject(this.Session, "Country", provinceList.AddInfo);
-                    address.Country = countryList.Code;
+                    address.Country = countryList?.Code;
                 }
                 else
                 {
@@ -167,7 +169,7 @@ namespace UniFlow.Business.XPO.Sydarex
                 return uvKey;
         }
 
-        public string Porfolio { get => portfolio; set => SetPropertyValue("Portfolio", ref portfolio, value); }
+        public string Porfolio { get => portfolio; set => SetPropertyValue("Porfolio", ref portfolio, value); }
         public Company OwnerCompany { get => company; set => SetPropertyValue("OwnerCompany", ref company, value); }
         public string Name { get => name; set => SetPropertyValue("Name", ref name, value); }
         public Address Address { get => address; set => SetPropertyValue("Address", ref address, value); }
