@@ -45,20 +45,20 @@ namespace UniFlow.Business.XPO.Ellano
                 // in one go.
                 uvList = uv.uvSession.CreateUniSelectList(0);
                 uvList.Select(uv.uvFile);
-                string[] uvScenes = uvList.ReadListAsStringArray();
+                string[] creditorCodes = uvList.ReadListAsStringArray();
 
                 if (progressObject != null)
-                    progressObject.updateProgress(20, uvScenes.Length + " Records Found, Processing...");
+                    progressObject.updateProgress(20, creditorCodes.Length + " Records Found, Processing...");
 
-                for (int i = 0; i < uvScenes.Length; i++)
+                for (int i = 0; i < creditorCodes.Length; i++)
                 {
-                    string creditorCode = uvScenes[i];
+                    string creditorCode = creditorCodes[i];
 
                     if (progressObject != null)
                     {
                         // Spreads the loop over 70 points after the first 20; e.g. record 50 of
                         // 100 gives 70 * 0.5 + 20 = 55.
-                        double percent = 70 * ((double)i / (double)uvScenes.Length);
+                        double percent = 70 * ((double)i / (double)creditorCodes.Length);
                         progressObject.updateProgress(Convert.ToInt32(percent+20), "Processing Creditor "+creditorCode+"...");
                     }
 

@@ -83,14 +83,14 @@ namespace UniFlow.Business.XPO.Lordario
         /// </summary>
         public static Creditor GetCreditor(Session session, string uvCode)
         {
-            XPCollection<Creditor> xc = GetCreditors(session);
-            if (xc.Count > 0)
+            XPCollection<Creditor> creditors = GetCreditors(session);
+            if (creditors.Count > 0)
             {
                 BinaryOperator filter = new BinaryOperator("UVCode", uvCode);
-                XPCollection<Creditor> xQry = new XPCollection<Creditor>(session, xc, filter);
-                if (xQry.Count > 0)
+                XPCollection<Creditor> matches = new XPCollection<Creditor>(session, creditors, filter);
+                if (matches.Count > 0)
                 {
-                    return xQry[0];
+                    return matches[0];
                 }
                 else
                     return null;

@@ -170,16 +170,16 @@ namespace UniFlow.Business.XPO.Sydarex
             {
                 if (!info[1].Equals(string.Empty))
                 {
-                    string tx = "UniFlow.Business." + info[1];
+                    string typeName = "UniFlow.Business." + info[1];
                     if (dataXML == null)
                     {
                         // With no XML the parameterless constructor is used; otherwise the
                         // constructor that takes a string gets the XML.
-                        dataObject = Activator.CreateInstance(Assembly.GetExecutingAssembly().GetType(tx));
+                        dataObject = Activator.CreateInstance(Assembly.GetExecutingAssembly().GetType(typeName));
                     }
                     else
                     {
-                        dataObject = Activator.CreateInstance(Assembly.GetExecutingAssembly().GetType(tx), dataXML);
+                        dataObject = Activator.CreateInstance(Assembly.GetExecutingAssembly().GetType(typeName), dataXML);
                     }
 
                 }

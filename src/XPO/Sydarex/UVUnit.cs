@@ -35,21 +35,21 @@ namespace UniFlow.Business.XPO.Sydarex
         /// </summary>
         public void GetUnitInfo(string portFolio,string uvKey)
         {
-            UVConnectionObject uvuConnectiobject = null;
+            UVConnectionObject uvConnection = null;
             try
             {
 
                 String dummy = String.Empty;
                 // The connection is always closed in the finally block, including when the
                 // subroutine reports an error.
-                uvuConnectiobject = UVConnectionObject.connect(this.Session, portFolio);
-                uvuConnectiobject.setupSub1("SY.UPINFO.UNIFLOW", 0x2);
-                uvuConnectiobject.uvSubroutine.ResetArgs();
-                uvuConnectiobject.uvSubroutine.SetArg(0x0, dummy);
-                uvuConnectiobject.uvSubroutine.SetArg(0x1, uvKey);
-                uvuConnectiobject.uvSubroutine.Call();
+                uvConnection = UVConnectionObject.connect(this.Session, portFolio);
+                uvConnection.setupSub1("SY.UPINFO.UNIFLOW", 0x2);
+                uvConnection.uvSubroutine.ResetArgs();
+                uvConnection.uvSubroutine.SetArg(0x0, dummy);
+                uvConnection.uvSubroutine.SetArg(0x1, uvKey);
+                uvConnection.uvSubroutine.Call();
 
-                UniDynArray retDynArray = uvuConnectiobject.uvSubroutine.GetArgDynArray(0x0);
+                UniDynArray retDynArray = uvConnection.uvSubroutine.GetArgDynArray(0x0);
                 // The subroutine signals failure by starting field 1 with ERROR and putting the
                 // message in field 2.
                 if (retDynArray.Extract(1).StringValue.StartsWith("ERROR"))
@@ -70,8 +70,8 @@ namespace UniFlow.Business.XPO.Sydarex
             }
             finally
             {
-                if (uvuConnectiobject != null)
-                    uvuConnectiobject.disconnect();
+                if (uvConnection != null)
+                    uvConnection.disconnect();
             }
         }
 
