@@ -169,9 +169,8 @@ namespace UniFlow.Business.Objects.Ellano
                         {
                             uvFile.Close();
                         }
-                        catch (Exception ex)
+                        catch
                         {
-                            string msg = ex.Message;
                         }
                     uvFile.Dispose();
                     uvFile = null;

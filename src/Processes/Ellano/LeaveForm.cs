@@ -27,8 +27,7 @@ namespace UniFlow.Business.Processes.Ellano
                 // int first.
                 int type = DisplayFunctions.GetEnumInt<LeaveDay.leaveType>(typeEnum);
                 BinaryOperator filter = new BinaryOperator("LeaveType", type, BinaryOperatorType.Equal);
-                XPCollection<LeaveDay> ret = new XPCollection<LeaveDay>(session, leaveDays, filter);
-                return ret;
+                return new XPCollection<LeaveDay>(session, leaveDays, filter);
             }
         }
 

@@ -29,7 +29,6 @@ namespace UniFlow.Business.Processes.Sydarex
             // lessee contact.
             if (taskId > 0)
             {
-                BinaryOperator oprCriteria = new BinaryOperator("Document", processId, BinaryOperatorType.Equal);
                 mainObject = session.GetObjectByKey<LTO>(processId);
             }
             else

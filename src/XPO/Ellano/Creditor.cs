@@ -58,7 +58,7 @@ namespace UniFlow.Business.XPO.Ellano
                     {
                         // Spreads the loop over 70 points after the first 20; e.g. record 50 of
                         // 100 gives 70 * 0.5 + 20 = 55.
-                        double percent = 70 * ((double)i / (double)creditorCodes.Length);
+                        double percent = 70 * ((double)i / creditorCodes.Length);
                         progressObject.updateProgress(Convert.ToInt32(percent+20), "Processing Creditor "+creditorCode+"...");
                     }
 
@@ -105,8 +105,7 @@ namespace UniFlow.Business.XPO.Ellano
 
         public static XPCollection<Creditor> getCreditors(Session session)
         {
-            XPCollection<Creditor> creditors = new XPCollection<Creditor>(session, null, new SortProperty("UVCode", DevExpress.Xpo.DB.SortingDirection.Ascending));
-            return creditors;
+            return new XPCollection<Creditor>(session, null, new SortProperty("UVCode", DevExpress.Xpo.DB.SortingDirection.Ascending));
         }
 
         /// <summary>

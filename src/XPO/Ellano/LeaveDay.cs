@@ -13,7 +13,6 @@ namespace UniFlow.Business.XPO.Ellano
     [PersistentAttribute("TrnLeaveDay")]
     public class LeaveDay : XPObject
     {
-        int id = 0;
         DocumentProcess docProcess = null;
         leaveType type = leaveType.All;
         DateTime leaveDate;
@@ -76,8 +75,7 @@ namespace UniFlow.Business.XPO.Ellano
         {
             get
             {
-                int ret = Convert.ToInt32(docProcess.AddInfo);
-                return ret;
+                return Convert.ToInt32(docProcess.AddInfo);
             }
         }
 

@@ -72,9 +72,8 @@ namespace UniFlow.Business.XPO.Lordario
         /// </summary>
         public static XPCollection<Creditor> GetCreditors(Session session)
         {
-            XPCollection<Creditor> credCol = new XPCollection<Creditor>(session, null, 
+            return new XPCollection<Creditor>(session, null, 
                         new SortProperty("UVCode", DevExpress.Xpo.DB.SortingDirection.Descending));
-            return credCol;
         }
 
         /// <summary>

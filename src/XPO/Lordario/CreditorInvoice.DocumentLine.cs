@@ -64,7 +64,7 @@ namespace UniFlow.Business.XPO.Lordario
         {
             get
             {
-                return (ChargeTypeEnum)GetPropertyValue<ChargeTypeEnum>("ChargeType");
+                return GetPropertyValue<ChargeTypeEnum>("ChargeType");
             }
             set { SetPropertyValue<ChargeTypeEnum>("ChargeType", value); }
         }

@@ -134,8 +134,7 @@ namespace UniFlow.Business.XPO.Sydarex
             get
             {
                 string[] info = param.AddInfo.Split('|');
-                string ret = info[0];
-                return ret;
+                return info[0];
 
             }
         }

@@ -43,13 +43,13 @@ namespace UniFlow.Business.XPO.Sydarex
                 // The connection is always closed in the finally block, including when the
                 // subroutine reports an error.
                 uvConnection = UVConnectionObject.connect(this.Session, portFolio);
-                uvConnection.setupSub1("SY.UPINFO.UNIFLOW", 0x2);
+                uvConnection.setupSub1("SY.UPINFO.UNIFLOW", 2);
                 uvConnection.uvSubroutine.ResetArgs();
-                uvConnection.uvSubroutine.SetArg(0x0, dummy);
-                uvConnection.uvSubroutine.SetArg(0x1, uvKey);
+                uvConnection.uvSubroutine.SetArg(0, dummy);
+                uvConnection.uvSubroutine.SetArg(1, uvKey);
                 uvConnection.uvSubroutine.Call();
 
-                UniDynArray retDynArray = uvConnection.uvSubroutine.GetArgDynArray(0x0);
+                UniDynArray retDynArray = uvConnection.uvSubroutine.GetArgDynArray(0);
                 // The subroutine signals failure by starting field 1 with ERROR and putting the
                 // message in field 2.
                 if (retDynArray.Extract(1).StringValue.StartsWith("ERROR"))
